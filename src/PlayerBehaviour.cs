@@ -323,6 +323,7 @@ public class PlayerBehaviour : MonoBehaviour {
         if(dashTimeLeft > dashLag + dashTime)
         {
             dashTimeLeft = 0;
+            playerRigidbody.constraints = RigidbodyConstraints2D.FreezeRotation;
         }
     }
 

@@ -105,6 +105,7 @@ namespace UnityEngine
         {
             float dt = Time.deltaTime;
             Collider2D[] colliders = Engine.Active().SelectMany(o => o.components.OfType<Collider2D>()).ToArray();
+            Collider2D[] walls = colliders.Where(c => !c.isTrigger && c.GetComponent<Rigidbody2D>() == null).ToArray();
             foreach (Rigidbody2D body in Engine.Active().SelectMany(o => o.components.OfType<Rigidbody2D>()))
             {
                 Vector2 force = body.addedForce;
@@ -122,7 +123,7 @@ namespace UnityEngine
                 body.transform.position += (Vector3)(body.velocity * dt);
                 foreach (Collider2D own in colliders.Where(c => c.gameObject == body.gameObject && !c.isTrigger))
                 {
-                    foreach (Collider2D wall in colliders.Where(c => !c.isTrigger && c.GetComponent<Rigidbody2D>() == null))
+                    foreach (Collider2D wall in walls)
                     {
                         ColliderDistance2D d = wall.Distance(own);
                         if (d.distance < 0)

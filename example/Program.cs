@@ -19,6 +19,8 @@ Build.Upgrade(UpgradeBehaviour.UpgradeType.Dash, 40, 0.5f).upgradeCollectedEvent
 HeartBehaviour[] hearts = Build.Hearts(3);
 Map map = Build.Map(player.gameObject, level, new Vector2(10, 1), 80, 8);
 CameraController camera = Build.Camera(player.mainCollider, 0, 1, 6, 4, 0.3f);
+Rigidbody2D body = player.GetComponent<Rigidbody2D>();
+RawImage image = map.GetComponent<RawImage>();
 
 // From each time on, the axis is held at the value.
 (float time, string axis, float value)[] script =
@@ -38,11 +40,9 @@ for (int frame = 0; frame * Time.deltaTime < 10; frame++)
     {
         continue;
     }
-    Rigidbody2D body = player.GetComponent<Rigidbody2D>();
     string shown = string.Concat(hearts.Select(heart => heart.GetComponent<Image>().sprite == heart.heartFull ? "*" : "-"));
     Console.WriteLine($"{time,5:0.0}s player {player.transform.position} v {body.velocity} hp {player.hp} [{shown}] "
         + $"message '{message.text.text}' {message.text.color.a:0.00} camera {camera.transform.position} won {winning.activeSelf}");
-    RawImage image = map.GetComponent<RawImage>();
     for (int y = image.texture.height - 1; y >= 0 && image.enabled; y--)
     {
         Console.WriteLine(string.Concat(Enumerable.Range(0, image.texture.width).Select(x => image.texture.GetShownPixel(x, y)).Select(

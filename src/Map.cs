@@ -128,6 +128,10 @@ public class Map : MonoBehaviour {
         x += (int)mapOrigin.x;
         y += (int)mapOrigin.y;
 
+        if (x < 0 || y < 0 || x >= mapWidth || y >= mapHeight)
+        {
+            return;
+        }
         exploredMap.SetPixel(x, y, wholeMap.GetPixel(x, y));
     }
 }

@@ -9,6 +9,9 @@ public class Map : MonoBehaviour {
 
     public GameObject player;
     public GameObject level;
+    /// <summary>
+    /// Map pixels are world units shifted by mapOrigin, so one world unit is one pixel.
+    /// </summary>
     public Vector2 mapOrigin;
     public int mapWidth = 256;
     public int mapHeight = 144;
@@ -22,9 +25,6 @@ public class Map : MonoBehaviour {
     private float timeSinceUpdate = 0f;
     private Vector2 visionRange;
     private RawImage image;
-    /// <summary>
-    /// Map pixels are world units shifted by mapOrigin, so one world unit is one pixel.
-    /// </summary>
     private float axisThreshhold = 0.1f;
 
     // Use this for initialization

@@ -151,7 +151,7 @@ public class PlayerBehaviour : MonoBehaviour {
         bool jumpCondition = !UsesMovementSkill() && (leftGround > 0 || timesJumped < numberOfAirJumps);
 
         //start jump
-        if (jumpAxis > axisThreshhold && !jumpPressed && jumpCondition == true)
+        if (jumpAxis > axisThreshhold && !jumpPressed && jumpCondition)
         {
             // A jump after coyote time has run out counts as an air jump.
             if (leftGround <= 0)
@@ -203,7 +203,7 @@ public class PlayerBehaviour : MonoBehaviour {
             float projectedForce = force.magnitude * Mathf.Cos(Vector2.Angle(force, normal) * Mathf.PI / 180);
             if (projectedForce < 0)
             {
-                force -= (projectedForce) * normal;
+                force -= projectedForce * normal;
             }
         }
 

@@ -265,10 +265,10 @@ public class PlayerBehaviour : MonoBehaviour {
             {
                 animator.SetBool("DashMoving", true);
                 force = Vector2.zero;
-                float dashTimeShown = dashTimeLeft - dashLag;
+                float dashMovingTimeLeft = dashTimeLeft - dashLag;
                 // Speed falls linearly from twice dashSpeed at the start of the moving phase to
                 // dashSpeed at its end.
-                velocity = dashDirection + dashDirection * (dashTimeShown / dashTime);
+                velocity = dashDirection + dashDirection * (dashMovingTimeLeft / dashTime);
                 playerRigidbody.constraints = RigidbodyConstraints2D.FreezeRotation;
             }
         }

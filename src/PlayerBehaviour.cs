@@ -200,7 +200,7 @@ public class PlayerBehaviour : MonoBehaviour {
             // Cosine of the angle times the magnitude is the dot product with the normal; a
             // negative value means the force pushes into a surface, and that part is removed so
             // the player does not stick to walls.
-            float projectedForce = force.magnitude * Mathf.Cos(Vector2.Angle(force, normal) * Mathf.PI / 180);
+            float projectedForce = force.magnitude * Mathf.Cos(Vector2.Angle(force, normal) * Mathf.Deg2Rad);
             if (projectedForce < 0)
             {
                 force -= projectedForce * normal;
